@@ -5,6 +5,18 @@ using System.ComponentModel;
 
 namespace MySPS
 {
+	public delegate void D_SendSerial(string s);
+
+	static class Program
+	{
+		[STAThread]
+		static void Main()
+		{
+			Application.EnableVisualStyles();
+			Application.Run(new Form1());
+		}
+	}
+
 	/// <summary>
 	/// One-letter command panel; it owns no serial port and sends everything through the supplied
 	/// delegate.

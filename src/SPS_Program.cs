@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 
 namespace MySPS
 {
+    public delegate bool D_Check_SPS_EA(string EA, int ByteAdr, int BitPos);
+
     /// <summary>
     /// Translates instruction-list source line by line into hex tokens, two hex digits per byte.
     /// Label and symbol tables and the current program address persist across calls, so one compile
