@@ -49,6 +49,7 @@ namespace MySPS
 		private System.Drawing.Printing.PrintDocument printDocument1;
         private ToolStripMenuItem toolStripMenuItem2;
         private ToolStripMenuItem überToolStripMenuItem;
+		private System.Windows.Forms.Timer timer1;
 		private System.ComponentModel.IContainer components;
 		private MySPS.Properties.Settings mySettings;
 
@@ -145,6 +146,19 @@ namespace MySPS
 				this.ReceivedDataString+=InString;
 			}
             
+		}
+
+		/// <summary>
+		/// Mono's SerialPort never raises DataReceived, so the received characters are also
+		/// fetched here every 10 ms. The waits in Get_Version and F_Upload run it through
+		/// Application.DoEvents.
+		/// </summary>
+		private void timer1_Tick(object sender, System.EventArgs e)
+		{
+			if (port.IsOpen && port.BytesToRead > 0)
+			{
+				port_DataReceived(sender, null);
+			}
 		}
 
 
@@ -801,6 +815,7 @@ namespace MySPS
 
 		private void InitializeComponent()
 		{
+			this.components = new System.ComponentModel.Container();
 			this.menuStrip1 = new System.Windows.Forms.MenuStrip();
 			this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
 			this.neuToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -825,6 +840,7 @@ namespace MySPS
             this.printDocument1 = new System.Drawing.Printing.PrintDocument();
             this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
             this.überToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.timer1 = new System.Windows.Forms.Timer(this.components);
             this.menuStrip1.SuspendLayout();
 			this.splitContainer1.Panel1.SuspendLayout();
 			this.splitContainer1.Panel2.SuspendLayout();
@@ -1037,6 +1053,12 @@ namespace MySPS
             this.überToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
             this.überToolStripMenuItem.Text = "Über";
             this.überToolStripMenuItem.Click += new System.EventHandler(this.überToolStripMenuItem_Click);
+			// 
+			// timer1
+			// 
+			this.timer1.Enabled = true;
+			this.timer1.Interval = 10;
+			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
             // 
             // Form1
             // 
