@@ -123,9 +123,6 @@ public class Form1Tests
             Assert.Equal("ATMega644", Get<Form_IOConfig>(second, "PortConfig_Form").Get_Controller());
             Assert.Equal("vordef.sps", Get<Form2>(second, "Settings_Form").PreDefDatei);
             Assert.True(Get<SerialPort>(second, "port").IsOpen);
-            Get<Form_IOConfig>(second, "PortConfig_Form").set_ddr(2, 0);
-            Get<Form_IOConfig>(second, "PortConfig_Form").Set_Controller("ATMega32");
-            Get<Form2>(second, "Settings_Form").PreDefDatei = "";
             second.Close();
         }
     }
