@@ -118,6 +118,8 @@ namespace MySPS
 			{
 				SPS_FileName="";
 				SPS_Source.Text="";
+				// Mono keeps Modified when Text is set; Windows clears it.
+				SPS_Source.Modified=false;
 				this.Text = FormBasisText;
 			}
 		}
@@ -241,6 +243,8 @@ namespace MySPS
 				this.Text = SPS_FileName + " - " + FormBasisText;
 				StreamReader Reader = new StreamReader(dlg1.FileName);
 				SPS_Source.Text = Reader.ReadToEnd();
+				// Mono keeps Modified when Text is set; Windows clears it.
+				SPS_Source.Modified=false;
 				Reader.Close();
 			}
 
@@ -1098,6 +1102,13 @@ namespace MySPS
 			System.Drawing.Font printFont = this.SPS_Source.Font;
 			// Calculate the number of lines per page. 
 			linesPerPage=e.MarginBounds.Height/ printFont.GetHeight(e.Graphics); 
+			// Mono's printing surface takes one unit as a point (1/72 inch) where Windows takes
+			// 1/100 inch, so the page is scaled to fit the margins and lines computed above.
+			// Mono hands every page the same Graphics, so the scale is set, not multiplied.
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				e.Graphics.Transform = new System.Drawing.Drawing2D.Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+			}
 
 			// Print each line of the file. 
 
