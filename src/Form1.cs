@@ -60,8 +60,8 @@ namespace MySPS
 		public Form1()
 		{
 			InitializeComponent();
-			// port_DataReceived runs on the serial port's own thread and writes straight into
-			// Ausgabe. This switch keeps Windows Forms from throwing on that cross-thread access.
+			// port_DataReceived is raised on the serial port's own thread and passes itself on to
+			// the window's thread before it touches Ausgabe.
 			System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
 			this.Text=FormBasisText;
             // Lets the compiler check I/O addresses against the current port configuration.
@@ -133,6 +133,12 @@ namespace MySPS
 		private void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
 		{
             
+			// Ausgabe and ReceivedDataString belong to the window's thread, which also reads them.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new SerialDataReceivedEventHandler(port_DataReceived), sender, e);
+				return;
+			}
             string InString = "";
 			try 
 			{
@@ -176,7 +182,7 @@ namespace MySPS
 			{
 				Ausgabe.AppendText("\r\nSave: FileName: "+SPS_FileName);
 				StreamWriter  objWriter = new StreamWriter(SPS_FileName);
-				objWriter.WriteLine(SPS_Source.Text);
+				objWriter.Write(SPS_Source.Text);
 				objWriter.Close();
 				SPS_Source.Modified=false;
 				return;
@@ -195,7 +201,7 @@ namespace MySPS
 			{
 				Ausgabe.AppendText("\r\nSave: FileName: "+dlg1.FileName);
 				StreamWriter  objWriter = new StreamWriter(dlg1.FileName);
-				objWriter.WriteLine(SPS_Source.Text);
+				objWriter.Write(SPS_Source.Text);
 				objWriter.Close();
 				SPS_Source.Modified=false;
 				SPS_FileName=dlg1.FileName;
@@ -455,6 +461,7 @@ namespace MySPS
 			}
 			port.ReadBufferSize = 64;
 			port.PortName=Settings_Form.Serial_Port;
+			port.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
 			port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
 			port.BaudRate= Settings_Form.Serial_Speed;
 			port.Parity = Parity.None;
@@ -658,14 +665,21 @@ namespace MySPS
 		}
 
 		/// <summary>
-		/// Opens the port on demand. If the open fails, the exception from SerialPort.Open is not
-		/// caught here.
+		/// Opens the port on demand. If the open fails, a message says so and nothing is sent.
 		/// </summary>
 		private void Send_V24(string s)
 		{
 			if (!port.IsOpen)
 			{
-				port.Open();
+				try
+				{
+					port.Open();
+				}
+				catch(Exception)
+				{
+					MessageBox.Show("Die Serielle Schnittstelle konnte nicht geöffnet werden!");
+					return;
+				}
 			}
 			port.Write(s);
 		}
@@ -693,7 +707,8 @@ namespace MySPS
 				aChar=Ausgabe.Text[ScanPos];
 				ScanPos--;
 			} while(ScanPos>=0 && aChar!=(char)0x0a);
-			LineStart=ScanPos;
+			// On the first line no line break is found, and the scan stops one place later.
+			LineStart= aChar==(char)0x0a ? ScanPos : ScanPos-1;
 
 			ScanPos = MyPos;
 			do 

@@ -170,8 +170,9 @@ namespace MySPS
 
 		private void Form_IOConfig_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Closing only hides the form, as with Form4, so its values survive and it opens again.
-			if (e.CloseReason != CloseReason.FormOwnerClosing)
+			// Closing by the user only hides the form, as with Form4, so its values survive and it
+			// opens again.
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				Hide();
 				e.Cancel = true;

@@ -138,10 +138,10 @@ namespace MySPS
 
 		private void Form4_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Any close other than the owner closing is turned into a hide, so the form and its
-			// delegate survive and the same instance can be shown again; only owner shutdown lets
+			// A close by the user is turned into a hide, so the form and its delegate survive and
+			// the same instance can be shown again; an application exit or a system shutdown lets
 			// it close for real.
-			if (e.CloseReason != CloseReason.FormOwnerClosing)
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				Hide();
 				e.Cancel = true;

@@ -14,11 +14,10 @@ namespace MySPS
     public class SPS_LabelListe
     {
         /// <summary>
-        /// The list is static, so every instance shares the same labels, and Clear on one instance
-        /// empties them for all. SortedList keeps keys in ordinal-culture sort order, which
-        /// ToString relies on.
+        /// Each instance has its own labels. SortedList keeps keys in ordinal-culture sort order,
+        /// which ToString relies on.
         /// </summary>
-        private static SortedList<string, int> SPSLabels = new SortedList<string, int>();
+        private SortedList<string, int> SPSLabels = new SortedList<string, int>();
         // Methoden
         //--------------------------------------------------
 

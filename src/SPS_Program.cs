@@ -237,6 +237,11 @@ namespace MySPS
 
                 if (ReturnCode == SPS_ReturnCode_ErrorAddLabelOrSymbol)  // hier tritt der Fehler nur bei Redefinition auf
                 {
+                    // A repeated label is an error like any in the code pass below.
+                    if (HasErrors == 0)
+                    {
+                        HasErrors = LineNumberOffset;
+                    }
                     OutStr += "\r\n" + LineNumberOffset.ToString("d4") + ": Fehler! " + SPS_ErrorText[-(ReturnCode)] + ": " + SPSOrgLine;
 
                 }
@@ -284,10 +289,11 @@ namespace MySPS
                 ReturnCode = SPSLine2Hex(SourceLine);
 
                 // Any negative code is an error. An unknown jump target now really is unknown,
-                // because all labels were collected in the first pass.
+                // because all labels were collected in the first pass. A repeated label counted
+                // there may stand below this line; the first error line is kept.
                 if (ReturnCode < 0)
                 {
-                    if (HasErrors == 0)
+                    if (HasErrors == 0 || LineNumberOffset < HasErrors)
                     {
                         HasErrors = LineNumberOffset;
                     }
@@ -361,7 +367,21 @@ namespace MySPS
         /// </summary>
         public int SPSLine2Hex(string line)
         {
-            int ReturnCode = SPSLine2Hex2(line);
+            int ReturnCode;
+            // A missing number makes Convert throw a FormatException, a too large one an
+            // OverflowException; both are line errors, not the end of the compile.
+            try
+            {
+                ReturnCode = SPSLine2Hex2(line);
+            }
+            catch (FormatException)
+            {
+                ReturnCode = SPS_ReturnCode_ErrorUnknownCommand;
+            }
+            catch (OverflowException)
+            {
+                ReturnCode = SPS_ReturnCode_ErrorRange;
+            }
 
             if (ReturnCode == SPS_ReturnCode_NormalCommand)
             {
@@ -435,9 +455,8 @@ namespace MySPS
             OrgSPSBefehlsteil = SPSBefehlsteil;
 
 
-            // Only a truly empty instruction part is caught here. A part made only of blanks runs
-            // through every pattern and ends as not implemented.
-            if (SPSBefehlsteil.Length == 0)
+            // An instruction part made only of blanks or tabs counts as empty too.
+            if (SPSBefehlsteil.Trim().Length == 0)
             {
                 //Leerzeile
                 return SPS_ReturnCode_LemptyLine;
@@ -497,12 +516,21 @@ namespace MySPS
 
                 if (ActPAArt == "e")
                 {
+                    if (ActByteAdr > SPS_I_Anzahl)
+                    {
+                        return SPS_ReturnCode_ErrorWrongRange16;
+                    }
                     if (ActBef == "=" | ActBef == "s" | ActBef == "r")
                     {
                         return SPS_ReturnCode_ErrorCannotSetE;
                     }
                 }
 
+
+                if (ActPAArt == "a" && ActByteAdr > SPS_O_Anzahl)
+                {
+                    return SPS_ReturnCode_ErrorWrongRange8;
+                }
 
                 // M bytes 1..72 may be read; bytes 49..72 are special flags and reject =, s and r.
                 if (ActPAArt == "m")
@@ -638,8 +666,8 @@ namespace MySPS
             MyMatches = MyRegex.Matches(SPSBefehlsteil);
             if (MyMatches.Count > 0)
             {
-                // An empty number makes Convert.ToInt32 throw. Values up to 255 fit the two hex
-                // digits.
+                // An empty number makes Convert.ToInt32 throw, which SPSLine2Hex reports. Values
+                // up to 255 fit the two hex digits.
                 int Wert = Convert.ToInt32(MyMatches[0].Groups[1].Value);
 
                 //wenn > 255 dann "Error"
@@ -765,12 +793,13 @@ namespace MySPS
                 switch (ActPAArt)
                 {
                     case "m":
+                        if (ActByteAdr < 1 || ActByteAdr > SPS_MSonderM_Anzahl) { return SPS_ReturnCode_ErrorRangeM; }
                         break;
                     case "e":
-                        if (ActByteAdr > 16) { return SPS_ReturnCode_ErrorWrongRange16; }
+                        if (ActByteAdr < 1 || ActByteAdr > 16) { return SPS_ReturnCode_ErrorWrongRange16; }
                         break;
                     case "a":
-                        if (ActByteAdr > 8) { return SPS_ReturnCode_ErrorWrongRange8; }
+                        if (ActByteAdr < 1 || ActByteAdr > 8) { return SPS_ReturnCode_ErrorWrongRange8; }
                         break;
                 }
 
@@ -824,6 +853,10 @@ namespace MySPS
                 if (MyMatches[0].Groups[1].Value == "a") { ActByteAdr = 15; }
                 if (MyMatches[0].Groups[1].Value == "m") { ActByteAdr = 23; }
                 ActPAOffset = Convert.ToInt16(MyMatches[0].Groups[3].Value);
+                // Outputs are bytes 1..8; of the flags only bytes 1..48 may be written.
+                if (MyMatches[0].Groups[1].Value == "a" && (ActPAOffset < 1 || ActPAOffset > SPS_O_Anzahl)) { return SPS_ReturnCode_ErrorWrongRange8; }
+                if (MyMatches[0].Groups[1].Value == "m" && (ActPAOffset < 1 || ActPAOffset > SPS_MSonderM_Anzahl)) { return SPS_ReturnCode_ErrorRangeM; }
+                if (MyMatches[0].Groups[1].Value == "m" && ActPAOffset > SPS_M_Anzahl) { return SPS_ReturnCode_ErrorCannotWriteSM; }
                 ActByteAdr += ActPAOffset;
 
                 SPSTokens = ActBef + ActByteAdr.ToString("X2");

@@ -11,10 +11,9 @@ namespace MySPS
     public class SPS_SymbolListe
     {
         /// <summary>
-        /// Static, so all instances share one symbol table, while Warnings belongs to each
-        /// instance; Clear empties the shared table but only this instance's warnings.
+        /// Each instance has its own symbol table and warnings; Clear empties both.
         /// </summary>
-        private static SortedList<string, string> SPSSymbols = new SortedList<string, string>();
+        private SortedList<string, string> SPSSymbols = new SortedList<string, string>();
         String Warnings = "";
         // Methoden
         //--------------------------------------------------

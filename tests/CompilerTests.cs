@@ -18,7 +18,7 @@ public class CompilerTests
     [Fact]
     public void Generate_ResolvesPredefinedSymbolAndForwardJump()
     {
-        var prog = Compile("; Beispiel\nU :TASTER\nSPB weiter\n= A1.0\n:weiter\n= A1.1", "TASTER = E1.0");
+        var prog = Compile("; Beispiel\nU :TASTER\nSPB weiter\n= A1.0\n:weiter\n= A1.1\n  \n\t; Ende", "TASTER = E1.0");
 
         Assert.Equal(0, prog.HasError);
         // U at a network start is a first load; SPB jumps to the label's address less one.
@@ -48,6 +48,14 @@ public class CompilerTests
     [InlineData("ZVZ 17", "Falsche Zähler/Timernummer (1...16)")]
     [InlineData(":zurueck\nSPA zurueck", "Falsches Sprungziel: Es darf nur nach vorne gesprungen werden.")]
     [InlineData("SPA nirgends", "Ungültiges Sprungziel")]
+    [InlineData("LKB", "Unbekannter Befehl")]
+    [InlineData("LEB 99999", "Parameter ausserhalb des gültigen Bereichs")]
+    [InlineData("LEB 0", "Parameter ausserhalb des Bereichs (1...16)")]
+    [InlineData("LMB 73", "Falsche Merkeradresse")]
+    [InlineData("U E17.0", "Parameter ausserhalb des Bereichs (1...16)")]
+    [InlineData("= A9.0", "Parameter ausserhalb des Bereichs (1...8)")]
+    [InlineData("TAB 0", "Parameter ausserhalb des Bereichs (1...8)")]
+    [InlineData("TMB 50", "Sondermerker MB 49-.. können nur gelesen werden.")]
     public void Generate_RejectsOperandsOutsideTheRules(string source, string error)
     {
         var prog = Compile(source);
@@ -82,7 +90,18 @@ public class CompilerTests
         var prog = Compile("SPA ziel\n:ziel\nNOP\n:ziel\nNOP");
 
         Assert.Contains("\r\n0004: Fehler! Label/Symbol konnte nicht angelegt werden!", Last);
+        Assert.Equal(4, prog.HasError);
         Assert.Equal("080012 01 01 ", prog.HexProgramm);
+    }
+
+    [Fact]
+    public void Generate_KeepsTheLabelsAndSymbolsOfEachProgramApart()
+    {
+        var first = Compile(":anfang", "TASTER = E1.0");
+        Compile(":ende", "LAMPE = A1.0");
+
+        Assert.Equal("anfang\t0010\r\n", first.GetLabels());
+        Assert.Equal("taster\te1.0\r\n", first.GetSymbols());
     }
 
     [Fact]

@@ -155,10 +155,45 @@ public class Form1Tests
         using (var standIn = new StandIn())
         {
             var form = standIn.Form();
+            // The window's handle makes InvokeRequired true on other threads.
+            Assert.NotEqual(IntPtr.Zero, form.Handle);
+            int appendedOn = 0;
+            Get<RichTextBox>(form, "Ausgabe").TextChanged += (s, e) => appendedOn = Thread.CurrentThread.ManagedThreadId;
             Click(form, "stopToolStripMenuItem_Click");
+            Thread.Sleep(200);
+            // As Windows raises DataReceived: on a thread of the port's own, with no timer that
+            // reads first.
+            Get<System.Windows.Forms.Timer>(form, "timer1").Enabled = false;
+            var receiver = new Thread(() => Call(form, "port_DataReceived", null, null));
+            receiver.Start();
+            receiver.Join();
             Assert.Contains("SPS angehalten", Pump(form, "SPS angehalten"));
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, appendedOn);
             Get<SerialPort>(form, "port").Close();
+            form.Dispose();
         }
+    }
+
+    [Fact]
+    public void Stop_WithoutAPort_SaysSoInsteadOfEndingTheProgram()
+    {
+        var form = new Form1();
+        Get<SerialPort>(form, "port").PortName = Path.Combine(Path.GetTempPath(), "fehlt-" + Guid.NewGuid().ToString("N"));
+        bool shown = false;
+        var answer = new System.Windows.Forms.Timer { Interval = 100 };
+        answer.Tick += (s, e) =>
+        {
+            var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+            if (box != null)
+            {
+                shown = true;
+                box.Close();
+            }
+        };
+        answer.Start();
+        Click(form, "stopToolStripMenuItem_Click");
+        answer.Stop();
+        Assert.True(shown);
     }
 
     [Fact]
@@ -173,6 +208,20 @@ public class Form1Tests
             Assert.Contains("Befehl 'hallo' erhalten", Pump(form, "hallo"));
             Get<SerialPort>(form, "port").Close();
         }
+    }
+
+    [Theory]
+    [InlineData(typeof(Form4), "Form4_FormClosing")]
+    [InlineData(typeof(Form_IOConfig), "Form_IOConfig_FormClosing")]
+    public void Windows_HideWhenTheUserClosesThem_ButLetTheApplicationExit(Type type, string handler)
+    {
+        var window = Activator.CreateInstance(type);
+        var byUser = new FormClosingEventArgs(CloseReason.UserClosing, false);
+        var byExit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+        Call(window, handler, window, byUser);
+        Call(window, handler, window, byExit);
+        Assert.True(byUser.Cancel);
+        Assert.False(byExit.Cancel);
     }
 
     [Fact]
