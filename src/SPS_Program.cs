@@ -171,7 +171,7 @@ namespace MySPS
         {
             // Padding source: the listing takes Substring(0, 35 - length) of these 55 spaces, so
             // source text is cut to at most 34 characters before it is used.
-            string LineNumber = "                                                       ";
+            string Padding = "                                                       ";
             string SourceLine;
             string HexLine = "";
             string OutStr = "";
@@ -323,10 +323,10 @@ namespace MySPS
                         SourceLine = SourceLine.Substring(0, 32) + "..";
                     }
 
-                    OutStr += "\r\n" + LineNumberOffset.ToString("d4") + ": " + SourceLine + LineNumber.Substring(0, 35 - SourceLine.Length);
+                    OutStr += "\r\n" + LineNumberOffset.ToString("d4") + ": " + SourceLine + Padding.Substring(0, 35 - SourceLine.Length);
                     // HexLine is at most six hex digits, so 12 - length stays positive. Each debug
                     // line shows the byte count and the address after this instruction.
-                    if (DebugFlag) { OutStr += (HexLine) + LineNumber.Substring(1, 12 - HexLine.Length) + "(" + SPSActBefLen + "/" + SPSActBefAddr.ToString("X4") + ")"; }
+                    if (DebugFlag) { OutStr += (HexLine) + Padding.Substring(1, 12 - HexLine.Length) + "(" + SPSActBefLen + "/" + SPSActBefAddr.ToString("X4") + ")"; }
 
                     // Befehlsteil ausgeben, bei Symbolen mit aufgelöstem Namen
                     if (SPSZeileOhneLabels == "")
@@ -796,10 +796,10 @@ namespace MySPS
                         if (ActByteAdr < 1 || ActByteAdr > SPS_MSonderM_Anzahl) { return SPS_ReturnCode_ErrorRangeM; }
                         break;
                     case "e":
-                        if (ActByteAdr < 1 || ActByteAdr > 16) { return SPS_ReturnCode_ErrorWrongRange16; }
+                        if (ActByteAdr < 1 || ActByteAdr > SPS_I_Anzahl) { return SPS_ReturnCode_ErrorWrongRange16; }
                         break;
                     case "a":
-                        if (ActByteAdr < 1 || ActByteAdr > 8) { return SPS_ReturnCode_ErrorWrongRange8; }
+                        if (ActByteAdr < 1 || ActByteAdr > SPS_O_Anzahl) { return SPS_ReturnCode_ErrorWrongRange8; }
                         break;
                 }
 
@@ -1144,9 +1144,7 @@ namespace MySPS
             SPS_ErrorText[7] = "Ungültiges Sprungziel";
             SPS_ErrorText[8] = "Parameter ausserhalb des Bereichs (0...255)";
             SPS_ErrorText[9] = "Parameter ausserhalb des Bereichs (0...65535)";
-            // SPS_Hlt is 0x0A, so this fills slot 10, the text for return code -0xA. Likewise
-            // SPS_U (0x12) fills slot 18 and SPS_O (0x14) fills slot 20.
-            SPS_ErrorText[SPS_Hlt] = "Zeitfaktor ausserhalb des Bereichs (1...4)";
+            SPS_ErrorText[10] = "Zeitfaktor ausserhalb des Bereichs (1...4)";
             SPS_ErrorText[11] = "Befehl noch nicht implementiert";
             SPS_ErrorText[12] = "Parameter ausserhalb des Bereichs (1...8)";
             SPS_ErrorText[13] = "Parameter ausserhalb des Bereichs (1...16)";
@@ -1154,9 +1152,9 @@ namespace MySPS
             SPS_ErrorText[15] = "Label/Symbol konnte nicht angelegt werden! Evtl. doppelt definiert?";
             SPS_ErrorText[16] = "Falsche Bit-Nummer (0...7)";
             SPS_ErrorText[17] = "Eingang oder Ausgang nicht als solcher definiert.";
-            SPS_ErrorText[SPS_U] = "Eingang/Eingangsbyte kann nicht verändert werden.";
+            SPS_ErrorText[18] = "Eingang/Eingangsbyte kann nicht verändert werden.";
             SPS_ErrorText[19] = "Falsche Merkeradresse: Merkerbyte von MB 1-48 bzw. -72 mit Sondermerkern";
-            SPS_ErrorText[SPS_O] = "Sondermerker MB 49-.. können nur gelesen werden.";
+            SPS_ErrorText[20] = "Sondermerker MB 49-.. können nur gelesen werden.";
         }
 
 
@@ -1230,20 +1228,17 @@ namespace MySPS
         private int GetBinOptByte()
         {
             int BinOptByte = 0;
-            int PAAdr;
-
-            PAAdr = Convert.ToInt16(ActByteAdr);
 
             switch (ActPAArt)
             {
                 case "e":
-                    BinOptByte = PAAdr - 1;
+                    BinOptByte = ActByteAdr - 1;
                     break;
                 case "a":
-                    BinOptByte = PAAdr + 16 - 1;
+                    BinOptByte = ActByteAdr + SPS_O_BaseAddr - 1;
                     break;
                 case "m":
-                    BinOptByte = PAAdr + 24 - 1;
+                    BinOptByte = ActByteAdr + SPS_M_BaseAddr - 1;
                     break;
             }
 
@@ -1273,18 +1268,16 @@ namespace MySPS
         // gibt das High-Nibble für den Zeitfaktor zurück
         private int GetBinOptHighNibble(int aBitMsk)
         {
-            int BitMask = aBitMsk;
-
-            switch (BitMask)
+            switch (aBitMsk)
             {
                 case 1:
                     return 0x10;
                 case 2:
                     return 0x20;
                 case 3:
-                    return SPS_ZV;
+                    return 0x40;
                 case 4:
-                    return SPS_T_BaseAddr;
+                    return 0x80;
                 default:
                     return SPS_ReturnCode_ErrorUnspecived;
             }
