@@ -694,7 +694,7 @@ namespace MySPS
 		/// </summary>
 		private void Ausgabe_DoubleClick(object sender, System.EventArgs e)
 		{
-			Char aChar,test ;
+			Char aChar,EndChar ;
 			int LineStart,LineEnd,Length;
 			if (Ausgabe.Text.Length == 0)
 			{
@@ -713,9 +713,9 @@ namespace MySPS
 			ScanPos = MyPos;
 			do 
 			{
-				test=Ausgabe.Text[ScanPos];
+				EndChar=Ausgabe.Text[ScanPos];
 				ScanPos++;
-			} while(ScanPos<Ausgabe.Text.Length && test!=(char)0x0a);
+			} while(ScanPos<Ausgabe.Text.Length && EndChar!=(char)0x0a);
 			LineEnd=ScanPos;
 
 			// LineStart is two characters before the first character of the line, and LineEnd is
